@@ -62,8 +62,9 @@ namespace GameLauncher.Tests
         [Fact]
         public void ClickOnTileOrPictureStartsTheFoldersExe()
         {
-            string log = Path.Combine(AddGame("Game", true), "started.txt");
-            string exe = Path.Combine(gamesPath, "Game", "Game.exe");
+            string game = AddGame("Game", true);
+            string log = Path.Combine(game, "started.txt");
+            string exe = Path.Combine(game, "Game.exe");
             File.WriteAllText(exe, "#!/bin/sh\necho started >> '" + log + "'\n");
             System.Diagnostics.Process.Start("chmod", "+x '" + exe + "'").WaitForExit();
             AddGame("NoExe", true);
