@@ -58,7 +58,7 @@ namespace GameLauncher
                 {
                     Size = new Size(48, 56),
                     SizeMode = PictureBoxSizeMode.Zoom,
-                    Image = Image.FromFile(coverPath),
+                    Image = Image.FromStream(new MemoryStream(File.ReadAllBytes(coverPath))),
                     Location = new Point((cell.Width - 48) / 2, 10)
                 };
 
@@ -85,7 +85,7 @@ namespace GameLauncher
                     // fixed.
                     string exe = Directory.GetFiles(path, "*.exe").FirstOrDefault();
                     if (exe != null)
-                        Process.Start(exe);
+                        Process.Start(new ProcessStartInfo(exe) { WorkingDirectory = path });
                 };
 
                 // Events für alle Kinder-Controls
@@ -106,7 +106,7 @@ namespace GameLauncher
             string path = (sender as Panel).Tag as string;
             string exe = Directory.GetFiles(path, "*.exe").FirstOrDefault();
             if (exe != null)
-                Process.Start(exe);
+                Process.Start(new ProcessStartInfo(exe) { WorkingDirectory = path });
         }
     }
 

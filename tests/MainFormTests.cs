@@ -65,7 +65,8 @@ namespace GameLauncher.Tests
             string game = AddGame("Game", true);
             string log = Path.Combine(game, "started.txt");
             string exe = Path.Combine(game, "Game.exe");
-            File.WriteAllText(exe, "#!/bin/sh\necho started >> '" + log + "'\n");
+            // The game writes its log by a relative path, so it lands in the log only when the game runs in its folder.
+            File.WriteAllText(exe, "#!/bin/sh\necho started >> started.txt\n");
             System.Diagnostics.Process.Start("chmod", "+x '" + exe + "'").WaitForExit();
             AddGame("NoExe", true);
 
